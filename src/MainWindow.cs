@@ -317,9 +317,9 @@ public partial class MainWindow : Window
 
         MessageBox.Show("❌ Disabled: " + name);
 
-        // Only the list is rebuilt here; the impact score and recommendation texts keep their old
-        // values until another refresh.
         LoadStartupApps();
+        CalculateStartupImpact();
+        ShowStartupRecommendations();
     }
 
     private void OptimizeStartup_Click(object sender, RoutedEventArgs e)
