@@ -125,9 +125,9 @@ public partial class MainWindow : Window
     /// </summary>
     private async void Window_Loaded(object sender, RoutedEventArgs e)
     {
-        for (double i = 0; i <= 1; i += 0.05)
+        for (int i = 0; i <= 20; i++)
         {
-            Opacity = i;
+            Opacity = i * 0.05;
             await Task.Delay(10);
         }
     }
