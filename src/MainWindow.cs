@@ -95,8 +95,8 @@ public partial class MainWindow : Window
 
             // The as cast yields null when FindName finds no Button under that name, and the null
             // check then skips the change.
-            var ossBtn = FindName("OptimizeStartup_Click") as System.Windows.Controls.Button;
-            if (ossBtn != null) ossBtn.IsEnabled = true;
+            var optimizeStartupButton = FindName("OptimizeStartup_Click") as System.Windows.Controls.Button;
+            if (optimizeStartupButton != null) optimizeStartupButton.IsEnabled = true;
 
             // Only the Pro branch writes ResultText; the free branch leaves the current status
             // message alone.
@@ -467,10 +467,10 @@ public partial class MainWindow : Window
     {
         try
         {
-            string docsPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+            string localAppDataPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             // Looks only at the Default profile's cookie database under the local application-data
             // folder.
-            string cookiesPath = System.IO.Path.Combine(docsPath, "Google", "Chrome", "User Data", "Default", "Network", "Cookies");
+            string cookiesPath = System.IO.Path.Combine(localAppDataPath, "Google", "Chrome", "User Data", "Default", "Network", "Cookies");
 
             if (System.IO.File.Exists(cookiesPath))
             {
